@@ -12,7 +12,6 @@ using MaterialDesignThemes.Wpf;
 using MaterialDesignDemo.Domain;
 using SnackbarMessageQueue = MaterialDesignThemes.Wpf.SnackbarMessageQueue;
 using MaterialDesignExtensions.Controls;
-using MassDracula;
 
 namespace MaterialDesignDemo
 {

@@ -5,20 +5,13 @@ using System.Windows.Controls;
 using System.Windows.Markup;
 using System.Windows.Media;
 using System.Windows.Threading;
-using MaterialDesignDemo.Service;
-using MaterialDesignExtensions.Model;
 using MaterialDesignThemes.Wpf;
 using Microsoft.Win32;
 using mshtml;
-using NetCut.DeviceSpecific.AddressResolution.Arp;
-using NetCut.DeviceSpecific.Common.Attacking;
-using NetCut.DeviceSpecific.PacketInjection;
-using NetCut.Network;
 using Brushes = System.Windows.Media.Brushes;
 using Control = System.Windows.Controls.Control;
 using MessageBox = System.Windows.MessageBox;
 using PackIcon = MaterialDesignThemes.Wpf.PackIcon;
-using TabControl = MaterialDesignExtensions.Controls.TabControl;
 
 namespace MaterialDesignDemo
 {

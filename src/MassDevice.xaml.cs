@@ -4,15 +4,14 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using USearch_Ns;
+using DeviceItem = MaterialDesignDemo.MassTool.DeviceItem;
 using MaterialDesignExtensions.Controls;
 using MaterialDesignExtensionsDemo.ViewModel;
 using MaterialDesignThemes.Wpf;
 using NetCut;
-using USearch_Ns.xml_entities;
 using static USearch_Ns.USearch;
 using static MaterialDesignDemo.MainWindow;
 using System.Linq;
-using HTTPRequest;
 using INI;
 using AESFile;
 

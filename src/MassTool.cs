@@ -899,6 +899,7 @@ namespace MaterialDesignDemo
             public string Gateway { get; set; }
             public string Mask { get; set; }
             public string Mac { get; set; }
+            public string Status { get; set; }
         }
     }
 }

@@ -17,6 +17,7 @@ using MaterialDesignDemo;
 using mshtml;
 using System.Web;
 using USearch_Ns;
+using DeviceItem = MaterialDesignDemo.MassTool.DeviceItem;
 
 namespace MaterialDesignDemo
 {

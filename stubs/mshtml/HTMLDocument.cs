@@ -1,0 +1,33 @@
+// Stand-in for the browser's mshtml interop assembly: the browser engine renders and implements
+// these pages; this holds only the interfaces the program casts a page's document to, in the forms
+// it calls them. On Windows the browser's own mshtml interop assembly takes its place.
+using System.Collections;
+
+namespace mshtml
+{
+    public interface HTMLDocument
+    {
+        /// <summary>Every element of the page.</summary>
+        IHTMLElementCollection all { get; }
+
+        IHTMLElementCollection getElementsByTagName(string v);
+    }
+
+    public interface IHTMLElementCollection : IEnumerable
+    {
+        /// <summary>The index-th element whose name or id is name; null when there is none.</summary>
+        IHTMLElement item(object name, object index);
+    }
+
+    public interface IHTMLElement
+    {
+        string innerHTML { get; set; }
+
+        /// <summary>The attribute's value; null when the element has no such attribute.</summary>
+        string getAttribute(string strAttributeName, int lFlags = 0);
+
+        void setAttribute(string strAttributeName, object AttributeValue, int lFlags = 1);
+
+        void click();
+    }
+}
