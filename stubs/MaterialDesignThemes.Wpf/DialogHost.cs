@@ -29,7 +29,7 @@ namespace MaterialDesignThemes.Wpf
 
         public DialogHost()
         {
-            CommandBindings.Add(new CommandBinding(CloseDialogCommand, (sender, e) => Close(e.Parameter)));
+            CommandBindings.Add(new CommandBinding(CloseDialogCommand, (sender, e) => Close(e.Parameter), (sender, e) => e.CanExecute = IsOpen));
             Loaded += (sender, e) => { if (!LoadedHosts.Contains(this)) LoadedHosts.Add(this); };
             Unloaded += (sender, e) => LoadedHosts.Remove(this);
         }
@@ -62,6 +62,8 @@ namespace MaterialDesignThemes.Wpf
             host.closed = new TaskCompletionSource<object>();
             host.DialogContent = content;
             host.IsOpen = true;
+            // The dialog's buttons were made outside the host: let them find its close command now.
+            CommandManager.InvalidateRequerySuggested();
             return host.closed.Task;
         }
 
