@@ -76,12 +76,12 @@ namespace NetCut
             string payload = Encoding.ASCII.GetString(tcp.PayloadData);
             foreach (string method in Methods)
             {
+                if (!payload.StartsWith(method))
+                    continue;
                 int end = payload.IndexOf(' ', method.Length);
-                if (payload.StartsWith(method) && end > method.Length)
-                {
+                if (end > method.Length)
                     RequestCaptured?.Invoke(payload.Substring(method.Length, end - method.Length));
-                    return;
-                }
+                return;
             }
         }
     }

@@ -13,7 +13,7 @@ namespace MassTool.Tests
     public class RequestCaptureTests
     {
         [Fact]
-        public void EightRequestsToTheWebPortComeOutAsTheirPathsInOrder()
+        public void EightRequestsToTheWebPortComeOutAsTheirPathsInOrderAndAShortPayloadIsPassedOver()
         {
             // Needs root (or the capture capability) and the machine's libpcap, as CI has.
             var listener = new TcpListener(IPAddress.Loopback, 80);
@@ -24,6 +24,14 @@ namespace MassTool.Tests
             capture.Install();
             try
             {
+                // A payload shorter than any method word, such as a body sent in its own segment, is passed over.
+                using (var client = new TcpClient())
+                {
+                    client.Connect(IPAddress.Loopback, 80);
+                    client.GetStream().Write(new byte[] { (byte)'o', (byte)'k' }, 0, 2);
+                    using (TcpClient server = listener.AcceptTcpClient())
+                        server.GetStream().ReadExactly(new byte[2]);
+                }
                 string[] sent = Enumerable.Range(1, 8).Select(i => "/pair.cgi?out=" + i + "&mode=2").ToArray();
                 foreach (string path in sent)
                 {
