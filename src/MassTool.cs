@@ -506,7 +506,7 @@ namespace MaterialDesignDemo
                         using (StreamWriter sw = new StreamWriter(sGetAPPCurrentPath + "update1.bat"))
                         {
 
-                            sw.WriteLine("@arp - d");
+                            sw.WriteLine("@arp -d");
                             sw.WriteLine("@echo Waiting request from MAC " + updatefwdiag.txtDevMAC.Text + " (IP:" + sModuleInfo[wIndex].szIP + ")");
                             // The IP and MAC are pasted unquoted into a shell command line, which
                             // is why both are checked just above. The eflash path and the firmware

@@ -1,6 +1,9 @@
 // Stand-in for the browser's mshtml interop assembly: the browser engine renders and implements
 // these pages; this holds only the interfaces the program casts a page's document to, in the forms
-// it calls them. On Windows the browser's own mshtml interop assembly takes its place.
+// it calls them. The program builds against it only where the browser's own interop assembly isn't
+// installed (Linux, CI): casting the browser's COM document to these interfaces fails. Where Visual
+// Studio installed Microsoft.mshtml.dll (Program Files (x86)\Microsoft.NET\Primary Interop
+// Assemblies), src/MassTool.csproj references that one, with its types embedded, instead.
 using System.Collections;
 
 namespace mshtml
