@@ -25,29 +25,10 @@ namespace MassTool.Tests
             try
             {
                 // A payload shorter than any method word, such as a body sent in its own segment, is passed over.
-                using (var client = new TcpClient())
-                {
-                    client.Connect(IPAddress.Loopback, 80);
-                    client.GetStream().Write(new byte[] { (byte)'o', (byte)'k' }, 0, 2);
-                    using (TcpClient server = listener.AcceptTcpClient())
-                        server.GetStream().ReadExactly(new byte[2]);
-                }
+                Exchange(listener, new byte[] { (byte)'o', (byte)'k' });
                 string[] sent = Enumerable.Range(1, 8).Select(i => "/pair.cgi?out=" + i + "&mode=2").ToArray();
                 foreach (string path in sent)
-                {
-                    using (var client = new TcpClient())
-                    {
-                        client.Connect(IPAddress.Loopback, 80);
-                        byte[] request = Encoding.ASCII.GetBytes("GET " + path + " HTTP/1.1\r\nHost: 127.0.0.1\r\n\r\n");
-                        client.GetStream().Write(request, 0, request.Length);
-                        using (TcpClient server = listener.AcceptTcpClient())
-                        {
-                            server.GetStream().ReadExactly(new byte[request.Length]);
-                            byte[] reply = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 0\r\n\r\n");
-                            server.GetStream().Write(reply, 0, reply.Length);
-                        }
-                    }
-                }
+                    Exchange(listener, Encoding.ASCII.GetBytes("GET " + path + " HTTP/1.1\r\nHost: 127.0.0.1\r\n\r\n"));
                 for (int waited = 0; waited < 5000 && paths.Count < sent.Length; waited += 50)
                     Thread.Sleep(50);
                 lock (paths)
@@ -60,6 +41,22 @@ namespace MassTool.Tests
                 listener.Stop();
             }
             Assert.False(capture.Installed);
+        }
+
+        /// <summary>Sends the payload to the listener over a new connection, as a browser would, and answers it.</summary>
+        private static void Exchange(TcpListener listener, byte[] payload)
+        {
+            using (var client = new TcpClient())
+            {
+                client.Connect(IPAddress.Loopback, 80);
+                client.GetStream().Write(payload, 0, payload.Length);
+                using (TcpClient server = listener.AcceptTcpClient())
+                {
+                    server.GetStream().ReadExactly(new byte[payload.Length]);
+                    byte[] reply = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 0\r\n\r\n");
+                    server.GetStream().Write(reply, 0, reply.Length);
+                }
+            }
         }
     }
 }
