@@ -70,6 +70,8 @@ namespace MaterialDesignDemo
                             else
                                 return 4;
                         }
+                        else
+                            szGotoPage = "network.html";
                         break;
                     }
             }

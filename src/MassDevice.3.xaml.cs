@@ -566,7 +566,7 @@ namespace MaterialDesignDemo
                 }
             }
 
-            if (szSrcCGISetting[1].Contains("login.cgi") == true)
+            if (szSrcCGISetting[1]?.Contains("login.cgi") == true)
             {
                 return 4;
             }

@@ -636,7 +636,7 @@ namespace MaterialDesignDemo
                     }
                 }
 
-                if (szChkCGISetting[1].Contains("login.cgi"))
+                if (szChkCGISetting[1]?.Contains("login.cgi") == true)
                 {
                     return 4;
                 }

@@ -39,6 +39,7 @@ namespace MaterialDesignDemo
             {
                 MainWindow.Snackbar.Background = MainWindow.brWarring;
                 MainWindow.Snackbar.MessageQueue.Enqueue(FindResource("Message_Please_scan_device_import_file").ToString());
+                return;
             }
             lstPB.IsIndeterminate = true;
 
@@ -210,13 +211,15 @@ namespace MaterialDesignDemo
                         DeviceItem di = (DeviceItem)lstDesDevice.SelectedItems[iCheckIndex];
 
                         // The ping blocks the UI thread while it waits. An unreachable target gets
-                        // only a warning: its Status is not changed and wRtn is not raised.
+                        // a warning and raises wRtn, but its Status is not changed.
                         Ping pingsender = new Ping();
                         PingReply reply = pingsender.Send(di.IP);
+                        pingsender.Dispose();
                         if (reply.Status != IPStatus.Success)
                         {
                             MainWindow.Snackbar.Background = MainWindow.brWarring;
                             MainWindow.Snackbar.MessageQueue.Enqueue(FindResource("Message_Check_network_setting").ToString());
+                            wRtn = 1;
                         }
                         else
                         {
@@ -287,6 +290,7 @@ namespace MaterialDesignDemo
                                     {
                                         MainWindow.Snackbar.Background = MainWindow.brWarring;
                                         MainWindow.Snackbar.MessageQueue.Enqueue(FindResource("Message_Set_password_exception").ToString());
+                                        wRtn = 1;
                                         continue;
                                     }
                                     break;
@@ -300,10 +304,10 @@ namespace MaterialDesignDemo
                             }
 
                             lstPB.Visibility = Visibility.Visible;
-                            // wRtn adds up over all targets handled so far, not just this one. So
-                            // the final error code is the sum, and a nonzero total also makes
-                            // later targets show ╳.
-                            wRtn += SetCGISetting(di.IP, false, iMode);
+                            // wRtn adds up the write results of all targets, so any failure fails
+                            // the run. Each target's mark comes from its own write alone.
+                            UInt16 wSetRtn = SetCGISetting(di.IP, false, iMode);
+                            wRtn += wSetRtn;
                             // This reads the target back into szChkCGISetting, which the loop
                             // below compares with the source.
                             wChkRtn += ChkCGISetting(di.IP, iMode);
@@ -325,8 +329,8 @@ namespace MaterialDesignDemo
 
                             // √ means the write succeeded and every compared entry matches. !
                             // means the write succeeded but wSetting entries differ. ╳ means the
-                            // running error total is nonzero.
-                            if (wRtn == 0)
+                            // write failed.
+                            if (wSetRtn == 0)
                             {
                                 if (wSetting == 0)
                                     di.Status = "√";
@@ -355,10 +359,12 @@ namespace MaterialDesignDemo
 
                         Ping pingsender = new Ping();
                         PingReply reply = pingsender.Send(di.IP);
+                        pingsender.Dispose();
                         if (reply.Status != IPStatus.Success)
                         {
                             MainWindow.Snackbar.Background = MainWindow.brWarring;
                             MainWindow.Snackbar.MessageQueue.Enqueue(FindResource("Message_Check_network_setting").ToString());
+                            wRtn = 1;
                         }
                         else
                         {
@@ -386,6 +392,7 @@ namespace MaterialDesignDemo
                             }
 
                             WbDesNavigate("http://" + di.IP + "/network.html", 10000);  //转到要获得的网站
+                            Delay(2000);//不能太短，否则runtime error
                             UInt16 iLogin = 0;
                             CheckLoginStatus((HTMLDocument)WbDesDevicePage.Document, ref iLogin);
                             sGetUserPassword = "";
@@ -423,6 +430,7 @@ namespace MaterialDesignDemo
                                     {
                                         MainWindow.Snackbar.Background = MainWindow.brWarring;
                                         MainWindow.Snackbar.MessageQueue.Enqueue(FindResource("Message_Set_password_exception").ToString());
+                                        wRtn = 1;
                                         continue;
                                     }
                                     break;
@@ -431,13 +439,13 @@ namespace MaterialDesignDemo
                                 default:
                                     MainWindow.Snackbar.Background = MainWindow.brWarring;
                                     MainWindow.Snackbar.MessageQueue.Enqueue(FindResource("Message_Set_password_exception").ToString());
-                                    // Unlike the online branch, an unknown login state here does
-                                    // not raise wRtn. The target is only skipped.
+                                    wRtn = 1;
                                     continue;
                             }
                             lstPB.Visibility = Visibility.Visible;
                             // As above, wRtn is a running total over all targets.
-                            wRtn += SetCGISetting(di.IP, true, iMode);
+                            UInt16 wSetRtn = SetCGISetting(di.IP, true, iMode);
+                            wRtn += wSetRtn;
                             wChkRtn += ChkCGISetting(di.IP, iMode);
                             UInt16 wSetting = 0;
                             for (Int16 i = 1; i < iGetCGIMaxNum; i++)
@@ -451,7 +459,7 @@ namespace MaterialDesignDemo
                                 }
                             }
                             lstPB.Visibility = Visibility.Hidden;
-                            if (wRtn == 0)
+                            if (wSetRtn == 0)
                             {
                                 if (wSetting == 0)
                                     di.Status = "√";
@@ -520,6 +528,7 @@ namespace MaterialDesignDemo
             {
                 for (int j = 0; j < 32; j++)
                 {
+                    tcpclnt[i, j]?.Close();
                     tcpclnt[i, j] = new TcpClient();
                     tcpclntStatus[i, j] = false;
                     tcpclntStatus[i, j] = false;
