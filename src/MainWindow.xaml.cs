@@ -57,6 +57,7 @@ namespace MaterialDesignDemo
             // before any file is chosen or touched.
             System.Net.NetworkInformation.Ping pingSender = new System.Net.NetworkInformation.Ping();
             System.Net.NetworkInformation.PingReply reply = pingSender.Send(sModuleInfo[iSrcListIndex].szIP);
+            pingSender.Dispose();
             if (reply.Status != System.Net.NetworkInformation.IPStatus.Success)
             {
                 MainWindow.Snackbar.Background = MainWindow.brWarring;
@@ -81,22 +82,20 @@ namespace MaterialDesignDemo
                 if (result.Canceled == false)
                 {
                     viewModel.SelectedAction = "Selected file: " + result.FileInfo.FullName;
+                    // The plain settings go to a new file in the temporary folder, so no file of the
+                    // user's is overwritten or deleted for them.
+                    sIniFullFileName = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
                     if (result.FileInfo.Exists == true)
                     {
-                        // An existing file is taken to end in a four-character extension such as
-                        // ".cfg". "C:\x\dev.cfg" gives the plain file "C:\x\dev" and the encrypted
-                        // file "C:\x\dev.cfg", which is deleted now so it can be rewritten.
-                        sIniFullFileName = result.FileInfo.FullName.Substring(0, result.FileInfo.FullName.Length - 4);
+                        // An existing file is rewritten in place by the encryption, so it stays
+                        // as it was until a new export is ready.
                         sCfgFullFileName = result.FileInfo.FullName;
-                        File.Delete(result.FileInfo.FullName);
                     }
                     else
                     {
-						// For a new name, the chosen name itself holds the plain settings and
-						// ".cfg" is appended for the encrypted output. "C:\x\dev" gives "C:\x\dev"
-						// and "C:\x\dev.cfg".
-						sIniFullFileName = result.FileInfo.FullName;
-						sCfgFullFileName = result.FileInfo.FullName + ".cfg";
+						// For a new name, ".cfg" is appended for the encrypted output unless the
+						// name already ends in it. "C:\x\dev" and "C:\x\dev.cfg" both give "C:\x\dev.cfg".
+						sCfgFullFileName = result.FileInfo.FullName.EndsWith(".cfg", StringComparison.OrdinalIgnoreCase) ? result.FileInfo.FullName : result.FileInfo.FullName + ".cfg";
 					}
                     MainWindow.Snackbar.Background = MainWindow.brNormal;
                     MainWindow.Snackbar.MessageQueue.Enqueue(this.FindResource("Message_Export_file").ToString() + " " + this.FindResource("Message_To").ToString() + " " + sCfgFullFileName);
@@ -419,8 +418,8 @@ namespace MaterialDesignDemo
                 // CGINUM is written last because sCGINum is only final after every section above.
                 iniExport.IniWriteValue("DEVICEINFORMATION", "CGINUM", sCGINum.ToString());
 
-                // On failure, any partly written .cfg is removed so no unreadable export is left
-                // behind.
+                // EncryptFile writes nothing when it fails, so an earlier file of that name stays
+                // as it was.
                 if (AESFile.AESFileClass.EncryptFile(sIniFullFileName, sCfgFullFileName) == true)
                 {
                     MainWindow.Snackbar.Background = MainWindow.brNormal;
@@ -430,10 +429,6 @@ namespace MaterialDesignDemo
                 {
                     MainWindow.Snackbar.Background = MainWindow.brWarring;
 					MainWindow.Snackbar.MessageQueue.Enqueue(this.FindResource("Message_Export_file_failed")?.ToString() + " " + this.FindResource("Message_To")?.ToString() + " " + sCfgFullFileName);
-					if (File.Exists(sCfgFullFileName))
-					{
-                    	File.Delete(sCfgFullFileName);
-					}
 				}
                 // The plain settings file is deleted whether or not encryption succeeded, so only
                 // the encrypted copy remains.

@@ -20,7 +20,7 @@ namespace MaterialDesignDemo
     public partial class MassDevice : UserControl
     {
         /// <summary>
-        /// Imports a .cfg file by decrypting it to a temporary INI file beside it. Each section's
+        /// Imports a .cfg file by decrypting it to a temporary INI file. Each section's
         /// CGI string goes into szImportCGISetting at the slot named by that section's INDEX. After
         /// the temporary file is deleted and a scan runs, the page switches to offline file mode,
         /// but only if no device was found or a found device matches the file's NAME and FWVER.
@@ -55,7 +55,7 @@ namespace MaterialDesignDemo
                 if (!result.Canceled)
                 {
                     sCfgFullFileName = result.FileInfo.FullName;  //取得檔名路徑
-                    sIniFullFileName = sCfgFullFileName.Substring(0, sCfgFullFileName.Length - 4);   //去掉 *.cfg 副檔名作為暫存檔名
+                    sIniFullFileName = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
                 }
                 else
                 {
@@ -63,8 +63,8 @@ namespace MaterialDesignDemo
                 }
             }
 
-            // The temporary path is the cfg path without its extension, so any existing file with
-            // that name is deleted before decryption writes to it.
+            // The temporary path is a new name in the temporary folder, so no file of the user's is
+            // deleted here.
             if (File.Exists(sIniFullFileName))
                 File.Delete(sIniFullFileName);
 
@@ -103,7 +103,8 @@ namespace MaterialDesignDemo
                 MainWindow.Snackbar.Background = MainWindow.brWarring;
                 MainWindow.Snackbar.MessageQueue.Enqueue($"{FindResource("Message_Import_file_failed")} {FindResource("Message_From")} {result.FileInfo.FullName}");
 
-                lstPB.IsIndeterminate = true;
+                File.Delete(sIniFullFileName);
+                lstPB.IsIndeterminate = false;
                 lstSrcDevice.Visibility = Visibility.Hidden;
                 FilePathTextBox.Visibility = Visibility.Visible;
                 IconTextBox.Visibility = Visibility.Visible;
@@ -112,7 +113,7 @@ namespace MaterialDesignDemo
                 btnClone.IsEnabled = false;
                 return;
             }
-            else
+            else try
             {
                 //Log Message
                 MainWindow.Snackbar.Background = MainWindow.brNormal;
@@ -123,7 +124,8 @@ namespace MaterialDesignDemo
 
                 sVer = mIni.IniReadValue("DEVICEINFORMATION", "FWVER");
                 // A missing count is treated as 0, which skips the MQTTDO and MQTTDI loops further
-                // down. A present value must parse as UInt16 (0 to 65535), or Convert throws.
+                // down. A present value must parse as UInt16 (0 to 65535), or Convert throws and
+                // the import fails.
                 if (mIni.IniReadValue("DEVICEINFORMATION", "PORTNUM") != "")
                 {
                     gwGetMaxPortNum = Convert.ToUInt16(mIni.IniReadValue("DEVICEINFORMATION", "PORTNUM"));
@@ -173,8 +175,8 @@ namespace MaterialDesignDemo
                         //取得目前Port CGI 指令和 它對應的INDEX
                         iIndex = Convert.ToInt16(mIni.IniReadValue("P" + i.ToString(), "INDEX"));
                         // The INDEX value picks the slot. It must lie within the array bounds, or
-                        // an IndexOutOfRangeException is thrown. If two sections share an INDEX,
-                        // the one read later overwrites the earlier one.
+                        // the import fails. If two sections share an INDEX, the one read later
+                        // overwrites the earlier one.
                         szImportCGISetting[(int)iIndex] = mIni.IniReadValue("P" + i.ToString(), "CGI");
                     }
                     //取得目前 NETWORK CGI 指令和 它對應的INDEX
@@ -376,6 +378,16 @@ namespace MaterialDesignDemo
                         }
                     }
                 }
+            }
+            catch (Exception ex) when (ex is FormatException || ex is OverflowException || ex is IndexOutOfRangeException)
+            {
+                // TYPE, CGINUM or an INDEX that is missing, not a number or out of range.
+                File.Delete(sIniFullFileName);
+                lstPB.IsIndeterminate = false;
+                btnClone.IsEnabled = false;
+                MainWindow.Snackbar.Background = MainWindow.brWarring;
+                MainWindow.Snackbar.MessageQueue.Enqueue($"{FindResource("Message_Import_file_failed")} {FindResource("Message_From")} {result.FileInfo.FullName}");
+                return;
             }
 
 
