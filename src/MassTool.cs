@@ -145,7 +145,11 @@ namespace MaterialDesignDemo
             }
 
             if (gwTotalSearchDeviceNum == 0)
+            {
+                USearch.USearch_BroadcastStop();
+                USearch.USearch_Close();
                 return RETURNCODE_NONESEARCHDEVICE;
+            }
 
             // 取得當前網絡中搜索到的設備
             for (int i = 0; i < gwTotalSearchDeviceNum; i++)
@@ -201,6 +205,8 @@ namespace MaterialDesignDemo
             wGetDeviceNum = 0;
 
             lstPB.Visibility = Visibility.Visible;
+            // This lets the progress bar appear before the search blocks the UI thread.
+            DoEvents();
 
             // 搜尋網路上的設備
             SearchDeviceEx(ref wGetDeviceNum);
@@ -471,7 +477,7 @@ namespace MaterialDesignDemo
                     }
 
                     /*確認固件更新是否匹配設備*/
-                    if (!FirmwareFileCheck(sModuleInfo[wIndex].szName, sModuleInfo[wIndex].szVer, sFwFullFileName))
+                    if (!FirmwareFileCheck(sModuleInfo[wIndex].szName, sModuleInfo[wIndex].szVer, Path.GetFileName(sFwFullFileName)))
                     {
                         MainWindow.Snackbar.Background = MainWindow.brWarring;
                         MainWindow.Snackbar.MessageQueue.Enqueue(FindResource("Message_Invalid_file").ToString());
@@ -659,6 +665,7 @@ namespace MaterialDesignDemo
 
             Console.WriteLine("Process Start");
             proc.Start();                              //启动程序
+            proc.BeginErrorReadLine();                 //读走错误输出，以免管道满了卡住程序
             
             MassDevice.DoEvents();
 
@@ -738,6 +745,10 @@ namespace MaterialDesignDemo
                     {
                         errorWaitHandle.WaitOne(timeout);
                     }
+                    // A child still running after the waits must not reach the handles once they
+                    // are disposed, so its output is no longer read.
+                    p.CancelOutputRead();
+                    p.CancelErrorRead();
                 }
             }
         }
