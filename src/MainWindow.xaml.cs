@@ -107,12 +107,6 @@ namespace MaterialDesignDemo
                 }
             }
 
-            // Any leftover plain file is emptied so the per-key writes below start from nothing
-            // instead of adding to its earlier content.
-            if (File.Exists(sIniFullFileName))
-            {
-                File.WriteAllText(sIniFullFileName, string.Empty);
-			}
             INI.IniFile iniExport = new INI.IniFile(sIniFullFileName);
             lstPB.IsIndeterminate = true;
 

@@ -63,11 +63,6 @@ namespace MaterialDesignDemo
                 }
             }
 
-            // The temporary path is a new name in the temporary folder, so no file of the user's is
-            // deleted here.
-            if (File.Exists(sIniFullFileName))
-                File.Delete(sIniFullFileName);
-
             //cfg-> ini 要先解密才能讀取檔案內容
             bool binitRet = AESFileClass.DecryptFile(sCfgFullFileName, sIniFullFileName);
             if (!binitRet)
