@@ -4,7 +4,7 @@ using System.Windows.Controls;
 namespace MaterialDesignDemo.Domain
 {
     /// <summary>
-    /// LoginDialog.xaml 的交互逻辑
+    /// DeviceLoginDialog.xaml 的交互逻辑
     /// </summary>
     public partial class DeviceLoginDialog : UserControl
     {

@@ -4,7 +4,7 @@ using System.Windows.Controls;
 namespace MaterialDesignDemo.Domain
 {
     /// <summary>
-    /// SetPasswordDialog.xaml 的交互逻辑
+    /// DeviceSetPasswordDialog.xaml 的交互逻辑
     /// </summary>
     public partial class DeviceSetPasswordDialog : UserControl
     {

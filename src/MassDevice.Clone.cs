@@ -22,7 +22,7 @@ using DeviceItem = MaterialDesignDemo.MassTool.DeviceItem;
 namespace MaterialDesignDemo
 {
     /// <summary>
-    /// Mass_Device.xaml 的互動邏輯
+    /// MassDevice.xaml 的互動邏輯
     /// </summary>
     public partial class MassDevice : UserControl
     {
