@@ -22,29 +22,28 @@ namespace MaterialDesignDemo
             wPortIndex = 1;
             bProcessing = true;
             szDeviceIP = sDesDeviceIP;
-            wPortIndex = 1;
 
             //Clear previous content
             szChkCGIAPSetting = "";
-            Array.Clear(szChkCGISetting, 0, 64);
+            Array.Clear(szChkCGISetting, 0, MAXCGISETTING);
 
-            string data = "admin";
-            string text = "Admin";
-            string text2 = data;
+            string Old_login_pw = "admin";
+            string New_login_pw = "Admin";
+            string sNav_login_pw = Old_login_pw;
             if (iMode == 2 || iMode == 3)
             {
-                data = "Admin";
-                text = "admin";
-                text2 = data;
+                Old_login_pw = "Admin";
+                New_login_pw = "admin";
+                sNav_login_pw = Old_login_pw;
             }
 
             if (sGetUserPassword != "")
             {
-                data = sGetUserPassword;
+                Old_login_pw = sGetUserPassword;
             }
 
-            szChkCGISetting[0] = "login.cgi?webpwd=" + data + "&Submit=Submit";
-            string text3 = "chgpwd.cgi?webpwd=" + text + "&newpwd1=" + data + "&newpwd2=" + data + "&Submit=Submit";
+            szChkCGISetting[0] = "login.cgi?webpwd=" + Old_login_pw + "&Submit=Submit";
+            string sNav = "chgpwd.cgi?webpwd=" + New_login_pw + "&newpwd1=" + Old_login_pw + "&newpwd2=" + Old_login_pw + "&Submit=Submit";
 
             //Go Login
             if (iMode == 1)
@@ -66,40 +65,40 @@ namespace MaterialDesignDemo
 
             Delay(2000);
 
-            HTMLDocument hTMLDocument = (HTMLDocument)WbDesDevicePage.Document;
-            IHTMLElement hTMLElement = hTMLDocument.all.item("webpwd", 0);
-            IHTMLElement hTMLElement2 = hTMLDocument.all.item("newpwd1", 0);
-            IHTMLElement hTMLElement3 = hTMLDocument.all.item("newpwd2", 0);
-            IHTMLElement hTMLElement4 = hTMLDocument.all.item("Submit", 0);
+            HTMLDocument loginDoc = (HTMLDocument)WbDesDevicePage.Document;
+            IHTMLElement objOldPWD = loginDoc.all.item("webpwd", 0);
+            IHTMLElement objNewPWD1 = loginDoc.all.item("newpwd1", 0);
+            IHTMLElement objNewPWD2 = loginDoc.all.item("newpwd2", 0);
+            IHTMLElement objSubmit = loginDoc.all.item("Submit", 0);
 
-            if (hTMLElement != null)
+            if (objOldPWD != null)
             {
-                if (hTMLElement2 != null)
+                if (objNewPWD1 != null)
                 {
-                    hTMLElement2.setAttribute("value", text);
-                    if (hTMLElement3 != null)
+                    objNewPWD1.setAttribute("value", New_login_pw);
+                    if (objNewPWD2 != null)
                     {
-                        hTMLElement3.setAttribute("value", text);
+                        objNewPWD2.setAttribute("value", New_login_pw);
                     }
 
-                    hTMLElement.setAttribute("value", text2);
+                    objOldPWD.setAttribute("value", sNav_login_pw);
                     bProcessing = true;
-                    hTMLElement4.click();
+                    objSubmit.click();
                     wPortIndex = 0;
                     while (bProcessing)
                     {
                         DoEvents();
                     }
 
-                    WbDesNavigate("http://" + szDeviceIP + "/" + text3, 10000u);
+                    WbDesNavigate("http://" + szDeviceIP + "/" + sNav, 10000u);
                     Delay(2000);
                     WbDesNavigate("http://" + szDeviceIP + "/" + szChkCGISetting[0], 10000u);
                     Delay(2000);
                 }
                 else
                 {
-                    hTMLElement.setAttribute("value", data);
-                    hTMLElement4.click();
+                    objOldPWD.setAttribute("value", Old_login_pw);
+                    objSubmit.click();
                     wPortIndex = 0;
                     bProcessing = true;
                     while (bProcessing)
@@ -121,13 +120,13 @@ namespace MaterialDesignDemo
             if (loginStatus <= 1)
             {
                 MainWindow.Snackbar.Background = MainWindow.brWarring;
-                MainWindow.Snackbar.MessageQueue.Enqueue((FindResource("Message_Set_password_exception")).ToString());
+                MainWindow.Snackbar.MessageQueue.Enqueue(FindResource("Message_Set_password_exception").ToString());
                 return 4;
             }
 
             if (loginStatus == 2)
             {
-                HTMLDocument hTMLDocument2;
+                HTMLDocument doc;
                 wPortIndex = 0;
                 while (wPortIndex < gwGetMaxPortNum)
                 {
@@ -140,12 +139,12 @@ namespace MaterialDesignDemo
                         WbDesNavigate("http://" + szDeviceIP + "/config" + (wPortIndex + 1) + ".html", 10000u);
                     }
 
-                    hTMLDocument2 = (HTMLDocument)WbDesDevicePage.Document;
-                    IHTMLElement hTMLElement5 = hTMLDocument2.all.item("Submit", 0);
-                    if (hTMLElement5 != null)
+                    doc = (HTMLDocument)WbDesDevicePage.Document;
+                    objSubmit = doc.all.item("Submit", 0);
+                    if (objSubmit != null)
                     {
                         bProcessing = true;
-                        hTMLElement5.click();
+                        objSubmit.click();
                         while (bProcessing)
                         {
                             DoEvents();
@@ -159,128 +158,128 @@ namespace MaterialDesignDemo
 
                 if (iMode == 2)
                 {
-                    for (short num3 = 0; num3 < 3; num3++)
+                    for (short k = 0; k < 3; k++)
                     {
                         WbDesNavigate("http://" + szDeviceIP + "/dio.html", 10000u);
-                        hTMLDocument2 = (HTMLDocument)WbDesDevicePage.Document;
-                        IHTMLElementCollection hTMLElementCollection = hTMLDocument2.getElementsByTagName("input");
-                        ushort num4 = 0;
-                        foreach (IHTMLElement item in hTMLElementCollection)
+                        doc = (HTMLDocument)WbDesDevicePage.Document;
+                        IHTMLElementCollection objForms = doc.getElementsByTagName("input");
+                        ushort supportReadCount = 0;
+                        foreach (IHTMLElement objElement in objForms)
                         {
-                            if (item != null && item.getAttribute("Value") == "Update Settings")
+                            if (objElement != null && objElement.getAttribute("Value") == "Update Settings")
                             {
-                                if (num4 == num3)
+                                if (supportReadCount == k)
                                 {
                                     bProcessing = true;
-                                    item.click();
+                                    objElement.click();
                                     while (bProcessing)
                                     {
                                         DoEvents();
                                     }
 
                                     szChkCGISetting[wPortIndex + 1] = szChkUri.Substring(8 + szDeviceIP.Length);
-                                    wPortIndex = (ushort)(wPortIndex + 1);
+                                    wPortIndex++;
                                     break;
                                 }
 
-                                num4++;
+                                supportReadCount++;
                             }
                         }
                     }
 
-                    for (short num5 = 0; num5 < 2; num5++)
+                    for (short k = 0; k < 2; k++)
                     {
                         WbDesNavigate("http://" + szDeviceIP + "/stklt1.html", 10000u);
-                        hTMLDocument2 = (HTMLDocument)WbDesDevicePage.Document;
-                        IHTMLElementCollection hTMLElementCollection2 = hTMLDocument2.getElementsByTagName("input");
-                        ushort num6 = 0;
-                        foreach (IHTMLElement hTMLElement6 in hTMLElementCollection2)
+                        doc = (HTMLDocument)WbDesDevicePage.Document;
+                        IHTMLElementCollection objForms = doc.getElementsByTagName("input");
+                        ushort supportReadCount = 0;
+                        foreach (IHTMLElement objElement in objForms)
                         {
-                            if (hTMLElement6 != null && hTMLElement6.getAttribute("Value") == "Update Settings")
+                            if (objElement != null && objElement.getAttribute("Value") == "Update Settings")
                             {
-                                if (num6 == num5)
+                                if (supportReadCount == k)
                                 {
                                     bProcessing = true;
-                                    hTMLElement6.click();
+                                    objElement.click();
                                     while (bProcessing)
                                     {
                                         DoEvents();
                                     }
 
                                     szChkCGISetting[wPortIndex + 1] = szChkUri.Substring(8 + szDeviceIP.Length);
-                                    wPortIndex = (ushort)(wPortIndex + 1);
+                                    wPortIndex++;
                                     break;
                                 }
 
-                                num6++;
+                                supportReadCount++;
                             }
                         }
                     }
 
-                    for (short num7 = 2; num7 <= 8; num7++)
+                    for (short k1 = 2; k1 <= 8; k1++)
                     {
-                        for (short num8 = 0; num8 < 2; num8++)
+                        for (short k = 0; k < 2; k++)
                         {
-                            WbDesNavigate("http://" + szDeviceIP + "/stklt" + num7 + ".html", 10000u);
-                            hTMLDocument2 = (HTMLDocument)WbDesDevicePage.Document;
-                            IHTMLElementCollection hTMLElementCollection3 = hTMLDocument2.getElementsByTagName("input");
-                            ushort num9 = 0;
-                            foreach (IHTMLElement hTMLElement7 in hTMLElementCollection3)
+                            WbDesNavigate("http://" + szDeviceIP + "/stklt" + k1 + ".html", 10000u);
+                            doc = (HTMLDocument)WbDesDevicePage.Document;
+                            IHTMLElementCollection objForms = doc.getElementsByTagName("input");
+                            ushort supportReadCount = 0;
+                            foreach (IHTMLElement objElement in objForms)
                             {
-                                if (hTMLElement7 == null || !(hTMLElement7.getAttribute("Value") == "Update Settings"))
+                                if (objElement == null || !(objElement.getAttribute("Value") == "Update Settings"))
                                 {
                                     continue;
                                 }
 
-                                if (num9 == num8)
+                                if (supportReadCount == k)
                                 {
                                     bProcessing = true;
-                                    if (num8 != 1)
+                                    if (k != 1)
                                     {
                                         break;
                                     }
 
-                                    hTMLElement7.click();
+                                    objElement.click();
                                     while (bProcessing)
                                     {
                                         DoEvents();
                                     }
 
                                     szChkCGISetting[wPortIndex + 1] = szChkUri.Substring(8 + szDeviceIP.Length);
-                                    wPortIndex = (ushort)(wPortIndex + 1);
+                                    wPortIndex++;
                                     break;
                                 }
 
-                                num9++;
+                                supportReadCount++;
                             }
                         }
                     }
 
-                    for (short num10 = 0; num10 < 4; num10++)
+                    for (short k = 0; k < 4; k++)
                     {
                         WbDesNavigate("http://" + szDeviceIP + "/mqtt.html", 10000u);
-                        hTMLDocument2 = (HTMLDocument)WbDesDevicePage.Document;
-                        IHTMLElementCollection hTMLElementCollection4 = hTMLDocument2.getElementsByTagName("input");
-                        ushort num11 = 0;
-                        foreach (IHTMLElement hTMLElement8 in hTMLElementCollection4)
+                        doc = (HTMLDocument)WbDesDevicePage.Document;
+                        IHTMLElementCollection objForms = doc.getElementsByTagName("input");
+                        ushort supportReadCount = 0;
+                        foreach (IHTMLElement objElement in objForms)
                         {
-                            if (hTMLElement8 != null && hTMLElement8.getAttribute("Value") == "Update Settings")
+                            if (objElement != null && objElement.getAttribute("Value") == "Update Settings")
                             {
-                                if (num11 == num10)
+                                if (supportReadCount == k)
                                 {
                                     bProcessing = true;
-                                    hTMLElement8.click();
+                                    objElement.click();
                                     while (bProcessing)
                                     {
                                         DoEvents();
                                     }
 
                                     szChkCGISetting[wPortIndex + 1] = szChkUri.Substring(8 + szDeviceIP.Length);
-                                    wPortIndex = (ushort)(wPortIndex + 1);
+                                    wPortIndex++;
                                     break;
                                 }
 
-                                num11++;
+                                supportReadCount++;
                             }
                         }
                     }
@@ -288,122 +287,122 @@ namespace MaterialDesignDemo
 
                 if (iMode == 3)
                 {
-                    for (short num12 = 0; num12 < 2; num12++)
+                    for (short k = 0; k < 2; k++)
                     {
                         WbDesNavigate("http://" + szDeviceIP + "/dio.html", 10000u);
-                        hTMLDocument2 = (HTMLDocument)WbDesDevicePage.Document;
-                        IHTMLElementCollection hTMLElementCollection5 = hTMLDocument2.getElementsByTagName("input");
-                        ushort num13 = 0;
-                        foreach (IHTMLElement item2 in hTMLElementCollection5)
+                        doc = (HTMLDocument)WbDesDevicePage.Document;
+                        IHTMLElementCollection objForms = doc.getElementsByTagName("input");
+                        ushort supportReadCount = 0;
+                        foreach (IHTMLElement objElement in objForms)
                         {
-                            if (item2 != null && item2.getAttribute("Value") == "Update Settings")
+                            if (objElement != null && objElement.getAttribute("Value") == "Update Settings")
                             {
-                                if (num13 == num12)
+                                if (supportReadCount == k)
                                 {
                                     bProcessing = true;
-                                    item2.click();
+                                    objElement.click();
                                     while (bProcessing)
                                     {
                                         DoEvents();
                                     }
 
                                     szChkCGISetting[wPortIndex + 1] = szChkUri.Substring(8 + szDeviceIP.Length);
-                                    wPortIndex = (ushort)(wPortIndex + 1);
+                                    wPortIndex++;
                                     break;
                                 }
 
-                                num13++;
+                                supportReadCount++;
                             }
                         }
                     }
 
-                    for (short num14 = 0; num14 < 1; num14++)
+                    for (short k = 0; k < 1; k++)
                     {
                         WbDesNavigate("http://" + szDeviceIP + "/sync.html", 10000u);
-                        hTMLDocument2 = (HTMLDocument)WbDesDevicePage.Document;
-                        IHTMLElementCollection hTMLElementCollection6 = hTMLDocument2.getElementsByTagName("input");
-                        ushort num15 = 0;
-                        foreach (IHTMLElement hTMLElement9 in hTMLElementCollection6)
+                        doc = (HTMLDocument)WbDesDevicePage.Document;
+                        IHTMLElementCollection objForms = doc.getElementsByTagName("input");
+                        ushort supportReadCount = 0;
+                        foreach (IHTMLElement objElement in objForms)
                         {
-                            if (hTMLElement9 != null && hTMLElement9.getAttribute("Value") == "Update Settings")
+                            if (objElement != null && objElement.getAttribute("Value") == "Update Settings")
                             {
-                                if (num15 == num14)
+                                if (supportReadCount == k)
                                 {
                                     bProcessing = true;
-                                    hTMLElement9.click();
+                                    objElement.click();
                                     while (bProcessing)
                                     {
                                         DoEvents();
                                     }
 
                                     szChkCGISetting[wPortIndex + 1] = szChkUri.Substring(8 + szDeviceIP.Length);
-                                    wPortIndex = (ushort)(wPortIndex + 1);
+                                    wPortIndex++;
                                     break;
                                 }
 
-                                num15++;
+                                supportReadCount++;
                             }
                         }
                     }
 
-                    for (short num16 = 0; num16 < 1; num16++)
+                    for (short k = 0; k < 1; k++)
                     {
                         WbDesNavigate("http://" + szDeviceIP + "/pwm.html", 10000u);
-                        hTMLDocument2 = (HTMLDocument)WbDesDevicePage.Document;
-                        IHTMLElementCollection hTMLElementCollection7 = hTMLDocument2.getElementsByTagName("input");
-                        ushort num17 = 0;
-                        foreach (IHTMLElement hTMLElement10 in hTMLElementCollection7)
+                        doc = (HTMLDocument)WbDesDevicePage.Document;
+                        IHTMLElementCollection objForms = doc.getElementsByTagName("input");
+                        ushort supportReadCount = 0;
+                        foreach (IHTMLElement objElement in objForms)
                         {
-                            if (hTMLElement10 != null && hTMLElement10.getAttribute("Value") == "Update Settings")
+                            if (objElement != null && objElement.getAttribute("Value") == "Update Settings")
                             {
-                                if (num17 == num16)
+                                if (supportReadCount == k)
                                 {
                                     bProcessing = true;
-                                    hTMLElement10.click();
+                                    objElement.click();
                                     while (bProcessing)
                                     {
                                         DoEvents();
                                     }
 
                                     szChkCGISetting[wPortIndex + 1] = szChkUri.Substring(8 + szDeviceIP.Length);
-                                    wPortIndex = (ushort)(wPortIndex + 1);
+                                    wPortIndex++;
                                     break;
                                 }
 
-                                num17++;
+                                supportReadCount++;
                             }
                         }
                     }
 
-                    for (short num18 = 2; num18 <= 3; num18++)
+                    for (short k1 = 2; k1 <= 3; k1++)
                     {
-                        for (short num19 = 0; num19 < 1; num19++)
+                        for (short k = 0; k < 1; k++)
                         {
-                            WbDesNavigate("http://" + szDeviceIP + "/pair" + num18 + ".html", 10000u);
-                            hTMLDocument2 = (HTMLDocument)WbDesDevicePage.Document;
-                            IHTMLElementCollection hTMLElementCollection8 = hTMLDocument2.getElementsByTagName("button");
-                            ushort num20 = 0;
-                            if (hTMLElementCollection8 != null)
+                            WbDesNavigate("http://" + szDeviceIP + "/pair" + k1 + ".html", 10000u);
+                            doc = (HTMLDocument)WbDesDevicePage.Document;
+                            IHTMLElementCollection objForms = doc.getElementsByTagName("button");
+                            ushort supportReadCount = 0;
+                            if (objForms != null)
                             {
-                                foreach (IHTMLElement item3 in hTMLElementCollection8)
+                                foreach (IHTMLElement objElement in objForms)
                                 {
-                                    if (num18 == 2)
+                                    if (k1 == 2)
                                     {
-                                        if (item3.innerHTML == "Submit 1-8")
+                                        if (objElement.innerHTML == "Submit 1-8")
                                         {
-                                            if (num20 == num19)
+                                            if (supportReadCount == k)
                                             {
                                                 Console.WriteLine("Btn Click 1-8");
                                                 ncRequest.Install();
                                                 u16NetCutGetCGIIndex = 0;
                                                 u16NetCutGetCGICount = 8;
-                                                item3.click();
+                                                objElement.click();
                                                 Delay(3000);
                                                 if (bNetCutProcessing)
                                                 {
                                                     u16NetCutGetCGIIndex = 0;
                                                     u16NetCutGetCGICount = 8;
-                                                    item3.click();
+                                                    objElement.click();
                                                     Delay(3000);
                                                 }
 
@@ -422,24 +421,24 @@ namespace MaterialDesignDemo
                                                 break;
                                             }
 
-                                            num20++;
+                                            supportReadCount++;
                                         }
                                     }
-                                    else if (item3.innerHTML == "Submit 9-16")
+                                    else if (objElement.innerHTML == "Submit 9-16")
                                     {
-                                        if (num20 == num19)
+                                        if (supportReadCount == k)
                                         {
                                             Console.WriteLine("Btn Click 9-16");
                                             ncRequest.Install();
                                             u16NetCutGetCGIIndex = 0;
                                             u16NetCutGetCGICount = 8;
-                                            item3.click();
+                                            objElement.click();
                                             Delay(3000);
                                             if (bNetCutProcessing)
                                             {
                                                 u16NetCutGetCGIIndex = 0;
                                                 u16NetCutGetCGICount = 8;
-                                                item3.click();
+                                                objElement.click();
                                                 Delay(3000);
                                             }
 
@@ -458,160 +457,160 @@ namespace MaterialDesignDemo
                                             break;
                                         }
 
-                                        num20++;
+                                        supportReadCount++;
                                     }
                                 }
                             }
                         }
                     }
 
-                    for (short num21 = 0; num21 < 2; num21++)
+                    for (short k = 0; k < 2; k++)
                     {
                         WbDesNavigate("http://" + szDeviceIP + "/mqtt.html", 10000u);
-                        hTMLDocument2 = (HTMLDocument)WbDesDevicePage.Document;
-                        IHTMLElementCollection hTMLElementCollection9 = hTMLDocument2.getElementsByTagName("input");
-                        ushort num22 = 0;
-                        foreach (IHTMLElement hTMLElement11 in hTMLElementCollection9)
+                        doc = (HTMLDocument)WbDesDevicePage.Document;
+                        IHTMLElementCollection objForms = doc.getElementsByTagName("input");
+                        ushort supportReadCount = 0;
+                        foreach (IHTMLElement objElement in objForms)
                         {
-                            if (hTMLElement11 != null && hTMLElement11.getAttribute("Value") == "Update Settings")
+                            if (objElement != null && objElement.getAttribute("Value") == "Update Settings")
                             {
-                                if (num22 == num21)
+                                if (supportReadCount == k)
                                 {
                                     bProcessing = true;
-                                    hTMLElement11.click();
+                                    objElement.click();
                                     while (bProcessing)
                                     {
                                         DoEvents();
                                     }
 
                                     szChkCGISetting[wPortIndex + 1] = szChkUri.Substring(8 + szDeviceIP.Length);
-                                    wPortIndex = (ushort)(wPortIndex + 1);
+                                    wPortIndex++;
                                     break;
                                 }
 
-                                num22++;
+                                supportReadCount++;
                             }
                         }
                     }
 
-                    for (short num23 = 0; num23 < (ushort)(gwGetDIOMaxNum + gwGetDOMaxNum) / 8 * 2; num23++)
+                    for (short k = 0; k < (ushort)(gwGetDIOMaxNum + gwGetDOMaxNum) / 8 * 2; k++)
                     {
                         WbDesNavigate("http://" + szDeviceIP + "/mqdo.html", 10000u);
-                        hTMLDocument2 = (HTMLDocument)WbDesDevicePage.Document;
-                        IHTMLElementCollection hTMLElementCollection10 = hTMLDocument2.getElementsByTagName("input");
-                        ushort num24 = 0;
-                        foreach (IHTMLElement hTMLElement12 in hTMLElementCollection10)
+                        doc = (HTMLDocument)WbDesDevicePage.Document;
+                        IHTMLElementCollection objForms = doc.getElementsByTagName("input");
+                        ushort supportReadCount = 0;
+                        foreach (IHTMLElement objElement in objForms)
                         {
-                            if (hTMLElement12 != null && hTMLElement12.getAttribute("Value") == "Update")
+                            if (objElement != null && objElement.getAttribute("Value") == "Update")
                             {
-                                if (num24 == num23)
+                                if (supportReadCount == k)
                                 {
                                     bProcessing = true;
-                                    hTMLElement12.click();
+                                    objElement.click();
                                     while (bProcessing)
                                     {
                                         DoEvents();
                                     }
 
                                     szChkCGISetting[wPortIndex + 1] = szChkUri.Substring(8 + szDeviceIP.Length);
-                                    wPortIndex = (ushort)(wPortIndex + 1);
+                                    wPortIndex++;
                                     break;
                                 }
 
-                                num24++;
+                                supportReadCount++;
                             }
                         }
                     }
 
-                    for (short num25 = 0; num25 < (ushort)(gwGetDIOMaxNum + gwGetDIMaxNum) / 8 * 2; num25++)
+                    for (short k = 0; k < (ushort)(gwGetDIOMaxNum + gwGetDIMaxNum) / 8 * 2; k++)
                     {
                         WbDesNavigate("http://" + szDeviceIP + "/mqdi.html", 10000u);
-                        hTMLDocument2 = (HTMLDocument)WbDesDevicePage.Document;
-                        IHTMLElementCollection hTMLElementCollection11 = hTMLDocument2.getElementsByTagName("input");
-                        ushort num26 = 0;
-                        foreach (IHTMLElement hTMLElement13 in hTMLElementCollection11)
+                        doc = (HTMLDocument)WbDesDevicePage.Document;
+                        IHTMLElementCollection objForms = doc.getElementsByTagName("input");
+                        ushort supportReadCount = 0;
+                        foreach (IHTMLElement objElement in objForms)
                         {
-                            if (hTMLElement13 != null && hTMLElement13.getAttribute("Value") == "Update")
+                            if (objElement != null && objElement.getAttribute("Value") == "Update")
                             {
-                                if (num26 == num25)
+                                if (supportReadCount == k)
                                 {
                                     bProcessing = true;
-                                    hTMLElement13.click();
+                                    objElement.click();
                                     while (bProcessing)
                                     {
                                         DoEvents();
                                     }
 
                                     szChkCGISetting[wPortIndex + 1] = szChkUri.Substring(8 + szDeviceIP.Length);
-                                    wPortIndex = (ushort)(wPortIndex + 1);
+                                    wPortIndex++;
                                     break;
                                 }
 
-                                num26++;
+                                supportReadCount++;
                             }
                         }
                     }
 
-                    for (short num27 = 0; num27 < 2; num27++)
+                    for (short k = 0; k < 2; k++)
                     {
                         WbDesNavigate("http://" + szDeviceIP + "/snmp.html", 10000u);
-                        hTMLDocument2 = (HTMLDocument)WbDesDevicePage.Document;
-                        IHTMLElementCollection hTMLElementCollection12 = hTMLDocument2.getElementsByTagName("input");
-                        ushort num28 = 0;
-                        foreach (IHTMLElement hTMLElement14 in hTMLElementCollection12)
+                        doc = (HTMLDocument)WbDesDevicePage.Document;
+                        IHTMLElementCollection objForms = doc.getElementsByTagName("input");
+                        ushort supportReadCount = 0;
+                        foreach (IHTMLElement objElement in objForms)
                         {
-                            if (hTMLElement14 != null && hTMLElement14.getAttribute("Value") == "Update Settings")
+                            if (objElement != null && objElement.getAttribute("Value") == "Update Settings")
                             {
-                                if (num28 == num27)
+                                if (supportReadCount == k)
                                 {
                                     bProcessing = true;
-                                    hTMLElement14.click();
+                                    objElement.click();
                                     while (bProcessing)
                                     {
                                         DoEvents();
                                     }
 
                                     szChkCGISetting[wPortIndex + 1] = szChkUri.Substring(8 + szDeviceIP.Length);
-                                    wPortIndex = (ushort)(wPortIndex + 1);
+                                    wPortIndex++;
                                     break;
                                 }
 
-                                num28++;
+                                supportReadCount++;
                             }
                         }
                     }
                 }
 
-                for (short num29 = 0; num29 < 2; num29++)
+                for (short k = 0; k < 2; k++)
                 {
                     WbDesNavigate("http://" + szDeviceIP + "/network.html", 10000u);
-                    hTMLDocument2 = (HTMLDocument)WbDesDevicePage.Document;
-                    IHTMLElementCollection hTMLElementCollection13 = hTMLDocument2.getElementsByTagName("input");
-                    ushort num30 = 0;
-                    foreach (IHTMLElement hTMLElement15 in hTMLElementCollection13)
+                    doc = (HTMLDocument)WbDesDevicePage.Document;
+                    IHTMLElementCollection objForms = doc.getElementsByTagName("input");
+                    ushort supportReadCount = 0;
+                    foreach (IHTMLElement objElement in objForms)
                     {
-                        if (hTMLElement15 != null && hTMLElement15.getAttribute("Value") == "Update Settings")
+                        if (objElement != null && objElement.getAttribute("Value") == "Update Settings")
                         {
-                            if (num30 == num29)
+                            if (supportReadCount == k)
                             {
                                 bProcessing = true;
-                                hTMLElement15.click();
+                                objElement.click();
                                 while (bProcessing)
                                 {
                                     DoEvents();
                                 }
 
                                 szChkCGISetting[wPortIndex + 1] = szChkUri.Substring(8 + szDeviceIP.Length);
-                                if (num29 == 0)
+                                if (k == 0)
                                 {
                                     iGetNetInfoCGIIndex = (short)(wPortIndex + 1);
                                 }
 
-                                wPortIndex = (ushort)(wPortIndex + 1);
+                                wPortIndex++;
                                 break;
                             }
 
-                            num30++;
+                            supportReadCount++;
                         }
                     }
                 }
@@ -621,12 +620,12 @@ namespace MaterialDesignDemo
                 {
                     szChkCGIAPSetting = "";
                     WbDesNavigate("http://" + szDeviceIP + "/configAP.html", 10000u);
-                    hTMLDocument2 = (HTMLDocument)WbDesDevicePage.Document;
-                    IHTMLElement hTMLElement16 = hTMLDocument2.all.item("Submit", 0);
-                    if (hTMLElement16 != null)
+                    doc = (HTMLDocument)WbDesDevicePage.Document;
+                    objSubmit = doc.all.item("Submit", 0);
+                    if (objSubmit != null)
                     {
                         bProcessing = true;
-                        hTMLElement16.click();
+                        objSubmit.click();
                         while (bProcessing)
                         {
                             DoEvents();

@@ -22,9 +22,8 @@ namespace MaterialDesignDemo
             wPortIndex = 1;
             bProcessing = true;
             szDeviceIP = sSrcDeviceIP;
-            wPortIndex = 1;
             szSrcCGIAPSetting = "";
-            System.Array.Clear(szSrcCGISetting, 0, 64);
+            System.Array.Clear(szSrcCGISetting, 0, MAXCGISETTING);
             Old_login_pw = "admin";
             New_login_pw = "Admin";
             sNav_login_pw = Old_login_pw;
@@ -53,12 +52,12 @@ namespace MaterialDesignDemo
                 WbSrcNavigate("http://" + sSrcDeviceIP + "/config1.html", 10000);
             }
             MassDevice.Delay(2000);
-            mshtml.HTMLDocument aaaa;
-            aaaa = (HTMLDocument)this.WbDevicePage.Document;
-            objOldPWD = (mshtml.IHTMLElement)aaaa.all.item("webpwd", 0);
-            objNewPWD1 = (mshtml.IHTMLElement)aaaa.all.item("newpwd1", 0);
-            objNewPWD2 = (mshtml.IHTMLElement)aaaa.all.item("newpwd2", 0);
-            objSubmit = (mshtml.IHTMLElement)aaaa.all.item("Submit", 0);
+            mshtml.HTMLDocument loginDoc;
+            loginDoc = (HTMLDocument)this.WbDevicePage.Document;
+            objOldPWD = (mshtml.IHTMLElement)loginDoc.all.item("webpwd", 0);
+            objNewPWD1 = (mshtml.IHTMLElement)loginDoc.all.item("newpwd1", 0);
+            objNewPWD2 = (mshtml.IHTMLElement)loginDoc.all.item("newpwd2", 0);
+            objSubmit = (mshtml.IHTMLElement)loginDoc.all.item("Submit", 0);
             if (objOldPWD != null)
             {
                 if (objNewPWD1 != null)
@@ -141,14 +140,14 @@ namespace MaterialDesignDemo
                     doc = (HTMLDocument)WbDevicePage.Document;
                     objForms = doc.getElementsByTagName("input");
                     int supportReadCount = 0;
-                    foreach (mshtml.IHTMLElement i1 in objForms)
+                    foreach (mshtml.IHTMLElement objElement in objForms)
                     {
-                        if (i1.getAttribute("Value") != null && i1.getAttribute("Value") == "Update Settings")
+                        if (objElement.getAttribute("Value") != null && objElement.getAttribute("Value") == "Update Settings")
                         {
                             if (supportReadCount == k)
                             {
                                 bProcessing = true;
-                                i1.click();
+                                objElement.click();
                                 while (bProcessing)
                                 {
                                     MassDevice.DoEvents();
@@ -167,14 +166,14 @@ namespace MaterialDesignDemo
                     doc = (HTMLDocument)WbDevicePage.Document;
                     objForms = doc.getElementsByTagName("input");
                     int supportReadCount = 0;
-                    foreach (mshtml.IHTMLElement i1 in objForms)
+                    foreach (mshtml.IHTMLElement objElement in objForms)
                     {
-                        if (i1.getAttribute("Value") != null && i1.getAttribute("Value") == "Update Settings")
+                        if (objElement.getAttribute("Value") != null && objElement.getAttribute("Value") == "Update Settings")
                         {
                             if (supportReadCount == k)
                             {
                                 bProcessing = true;
-                                i1.click();
+                                objElement.click();
                                 while (bProcessing)
                                 {
                                     MassDevice.DoEvents();
@@ -195,16 +194,16 @@ namespace MaterialDesignDemo
                         doc = (HTMLDocument)WbDevicePage.Document;
                         objForms = doc.getElementsByTagName("input");
                         int supportReadCount = 0;
-                        foreach (mshtml.IHTMLElement i1 in objForms)
+                        foreach (mshtml.IHTMLElement objElement in objForms)
                         {
-                            if (i1.getAttribute("Value") != null && i1.getAttribute("Value") == "Update Settings")
+                            if (objElement.getAttribute("Value") != null && objElement.getAttribute("Value") == "Update Settings")
                             {
                                 if (supportReadCount == k)
                                 {
                                     bProcessing = true;
                                     if (k == 1)
                                     {
-                                        i1.click();
+                                        objElement.click();
                                         while (bProcessing)
                                         {
                                             MassDevice.DoEvents();
@@ -225,14 +224,14 @@ namespace MaterialDesignDemo
                     doc = (HTMLDocument)WbDevicePage.Document;
                     objForms = doc.getElementsByTagName("input");
                     int supportReadCount = 0;
-                    foreach (mshtml.IHTMLElement i1 in objForms)
+                    foreach (mshtml.IHTMLElement objElement in objForms)
                     {
-                        if (i1.getAttribute("Value") != null && i1.getAttribute("Value") == "Update Settings")
+                        if (objElement.getAttribute("Value") != null && objElement.getAttribute("Value") == "Update Settings")
                         {
                             if (supportReadCount == k)
                             {
                                 bProcessing = true;
-                                i1.click();
+                                objElement.click();
                                 while (bProcessing)
                                 {
                                     MassDevice.DoEvents();
@@ -254,14 +253,14 @@ namespace MaterialDesignDemo
                     doc = (HTMLDocument)WbDevicePage.Document;
                     objForms = doc.getElementsByTagName("input");
                     int supportReadCount = 0;
-                    foreach (mshtml.IHTMLElement i1 in objForms)
+                    foreach (mshtml.IHTMLElement objElement in objForms)
                     {
-                        if (i1.getAttribute("Value") != null && i1.getAttribute("Value") == "Update Settings")
+                        if (objElement.getAttribute("Value") != null && objElement.getAttribute("Value") == "Update Settings")
                         {
                             if (supportReadCount == k)
                             {
                                 bProcessing = true;
-                                i1.click();
+                                objElement.click();
                                 while (bProcessing)
                                 {
                                     MassDevice.DoEvents();
@@ -291,14 +290,14 @@ namespace MaterialDesignDemo
                     doc = (HTMLDocument)WbDevicePage.Document;
                     objForms = doc.getElementsByTagName("input");
                     int supportReadCount = 0;
-                    foreach (mshtml.IHTMLElement i1 in objForms)
+                    foreach (mshtml.IHTMLElement objElement in objForms)
                     {
-                        if (i1.getAttribute("Value") != null && i1.getAttribute("Value") == "Update Settings")
+                        if (objElement.getAttribute("Value") != null && objElement.getAttribute("Value") == "Update Settings")
                         {
                             if (supportReadCount == k)
                             {
                                 bProcessing = true;
-                                i1.click();
+                                objElement.click();
                                 while (bProcessing)
                                 {
                                     MassDevice.DoEvents();
@@ -317,14 +316,14 @@ namespace MaterialDesignDemo
                     doc = (HTMLDocument)WbDevicePage.Document;
                     objForms = doc.getElementsByTagName("input");
                     int supportReadCount = 0;
-                    foreach (mshtml.IHTMLElement i1 in objForms)
+                    foreach (mshtml.IHTMLElement objElement in objForms)
                     {
-                        if (i1.getAttribute("Value") != null && i1.getAttribute("Value") == "Update Settings")
+                        if (objElement.getAttribute("Value") != null && objElement.getAttribute("Value") == "Update Settings")
                         {
                             if (supportReadCount == k)
                             {
                                 bProcessing = true;
-                                i1.click();
+                                objElement.click();
                                 while (bProcessing)
                                 {
                                     MassDevice.DoEvents();
@@ -347,11 +346,11 @@ namespace MaterialDesignDemo
                         int supportReadCount = 0;
                         if (objForms != null)
                         {
-                            foreach (mshtml.IHTMLElement i1 in objForms)
+                            foreach (mshtml.IHTMLElement objElement in objForms)
                             {
                                 if (k1 == 2)
                                 {
-                                    if (i1.innerHTML == "Submit 1-8")
+                                    if (objElement.innerHTML == "Submit 1-8")
                                     {
                                         if (supportReadCount == k)
                                         {
@@ -359,7 +358,7 @@ namespace MaterialDesignDemo
                                             ncRequest.Install();
                                             u16NetCutGetCGIIndex = 0;
                                             u16NetCutGetCGICount = 8;
-                                            i1.click();
+                                            objElement.click();
                                             Delay(3000);
                                             Console.WriteLine("Wait0");
                                             Console.WriteLine("Finish0");
@@ -380,7 +379,7 @@ namespace MaterialDesignDemo
                                         supportReadCount++;
                                     }
                                 }
-                                else if(i1.innerHTML == "Submit 9-16")
+                                else if(objElement.innerHTML == "Submit 9-16")
                                 {
                                     if (supportReadCount == k)
                                     {
@@ -388,7 +387,7 @@ namespace MaterialDesignDemo
                                         ncRequest.Install();
                                         u16NetCutGetCGIIndex = 0;
                                         u16NetCutGetCGICount = 8;
-                                        i1.click();
+                                        objElement.click();
                                         Delay(3000);
                                         Console.WriteLine("Wait1");
                                         Console.WriteLine("Finish1");
@@ -418,14 +417,14 @@ namespace MaterialDesignDemo
                     doc = (HTMLDocument)WbDevicePage.Document;
                     objForms = doc.getElementsByTagName("input");
                     int supportReadCount = 0;
-                    foreach (mshtml.IHTMLElement i1 in objForms)
+                    foreach (mshtml.IHTMLElement objElement in objForms)
                     {
-                        if (i1.getAttribute("Value") != null && i1.getAttribute("Value") == "Update Settings")
+                        if (objElement.getAttribute("Value") != null && objElement.getAttribute("Value") == "Update Settings")
                         {
                             if (supportReadCount == k)
                             {
                                 bProcessing = true;
-                                i1.click();
+                                objElement.click();
                                 while (bProcessing)
                                 {
                                     MassDevice.DoEvents();
@@ -444,14 +443,14 @@ namespace MaterialDesignDemo
                     doc = (HTMLDocument)WbDevicePage.Document;
                     objForms = doc.getElementsByTagName("input");
                     int supportReadCount = 0;
-                    foreach (mshtml.IHTMLElement i1 in objForms)
+                    foreach (mshtml.IHTMLElement objElement in objForms)
                     {
-                        if (i1.getAttribute("Value") != null && i1.getAttribute("Value") == "Update")
+                        if (objElement.getAttribute("Value") != null && objElement.getAttribute("Value") == "Update")
                         {
                             if (supportReadCount == k)
                             {
                                 bProcessing = true;
-                                i1.click();
+                                objElement.click();
                                 while (bProcessing)
                                 {
                                     MassDevice.DoEvents();
@@ -470,14 +469,14 @@ namespace MaterialDesignDemo
                     doc = (HTMLDocument)WbDevicePage.Document;
                     objForms = doc.getElementsByTagName("input");
                     int supportReadCount = 0;
-                    foreach (mshtml.IHTMLElement i1 in objForms)
+                    foreach (mshtml.IHTMLElement objElement in objForms)
                     {
-                        if (i1.getAttribute("Value") != null && i1.getAttribute("Value") == "Update")
+                        if (objElement.getAttribute("Value") != null && objElement.getAttribute("Value") == "Update")
                         {
                             if (supportReadCount == k)
                             {
                                 bProcessing = true;
-                                i1.click();
+                                objElement.click();
                                 while (bProcessing)
                                 {
                                     MassDevice.DoEvents();
@@ -496,14 +495,14 @@ namespace MaterialDesignDemo
                     doc = (HTMLDocument)WbDevicePage.Document;
                     objForms = doc.getElementsByTagName("input");
                     int supportReadCount = 0;
-                    foreach (mshtml.IHTMLElement i1 in objForms)
+                    foreach (mshtml.IHTMLElement objElement in objForms)
                     {
-                        if (i1.getAttribute("Value") != null && i1.getAttribute("Value") == "Update Settings")
+                        if (objElement.getAttribute("Value") != null && objElement.getAttribute("Value") == "Update Settings")
                         {
                             if (supportReadCount == k)
                             {
                                 bProcessing = true;
-                                i1.click();
+                                objElement.click();
                                 while (bProcessing)
                                 {
                                     MassDevice.DoEvents();
@@ -523,14 +522,14 @@ namespace MaterialDesignDemo
                 doc = (HTMLDocument)this.WbDevicePage.Document;
                 objForms = doc.getElementsByTagName("input");
                 int supportReadCount = 0;
-                foreach (mshtml.IHTMLElement i1 in objForms)
+                foreach (mshtml.IHTMLElement objElement in objForms)
                 {
-                    if (i1.getAttribute("Value") != null && i1.getAttribute("Value") == "Update Settings")
+                    if (objElement.getAttribute("Value") != null && objElement.getAttribute("Value") == "Update Settings")
                     {
                         if (supportReadCount == k)
                         {
                             bProcessing = true;
-                            i1.click();
+                            objElement.click();
                             while (bProcessing)
                             {
                                 MassDevice.DoEvents();
