@@ -155,7 +155,7 @@ namespace MaterialDesignDemo
             for (int i = 0; i < gwTotalSearchDeviceNum; i++)
             {
                 // 紀錄下當前找到的固件資訊
-                USearch.USearch_GetModuleInfoEx(Convert.ToInt32((i + 1)), ref sModuleInfo[i]);
+                USearch.USearch_GetModuleInfoEx(i + 1, ref sModuleInfo[i]);
             }
 
             // 關閉
@@ -272,7 +272,7 @@ namespace MaterialDesignDemo
                 }
 
                 /*****判斷支援固件型號類型******/
-                dCards[i].imgDevice.Source = dCards[i].imgDevice.Source = new BitmapImage(new Uri(MainWindow.GetProductImgResource(sModuleInfo[i].szName), UriKind.Relative));
+                dCards[i].imgDevice.Source = new BitmapImage(new Uri(MainWindow.GetProductImgResource(sModuleInfo[i].szName), UriKind.Relative));
    
                 /********************* FW_DAT ******************/
                 /* Firmvare File Format: *.Dat REV.A module: Xxx-XX-4R3 or tXx-XX-4R3
@@ -375,9 +375,7 @@ namespace MaterialDesignDemo
 
         private async void btnEditDevInfo_Click(object sender, RoutedEventArgs args)
         {
-            Button btn = (Button)sender;
             UInt16 wIndex = 0;
-            wIndex = 0;
             
             while (wIndex < wGetDeviceNum)
             {
@@ -411,7 +409,7 @@ namespace MaterialDesignDemo
                             sUpdateInfo.iDhcp != sModuleInfo[wIndex].iDhcp
                             )
                         {
-                            USearch.USearch_ConfigModuleEx(Convert.ToInt32(wIndex + 1), sUpdateInfo);
+                            USearch.USearch_ConfigModuleEx(wIndex + 1, sUpdateInfo);
                             // The rescan rebuilds every card. The rest of this loop then compares
                             // against the new DeviceCard instances, which never equal sender, so
                             // the device is not configured twice.
@@ -424,7 +422,6 @@ namespace MaterialDesignDemo
         }
         private async void btnFWUpdate_Click(object sender, RoutedEventArgs args)
         {
-            Button btn = (Button)sender;
             string sFwFullFileName = "";
             string sGetAPPCurrentPath = "";
             UInt16 wIndex = 0;
@@ -435,7 +432,6 @@ namespace MaterialDesignDemo
 
 
             // 比較是哪一個按鈕被按下
-            wIndex = 0;
             while (wIndex < wGetDeviceNum)
             {
                 
@@ -844,16 +840,14 @@ namespace MaterialDesignDemo
         /// <param name="args"></param>
         private void btnLocate_Click(object sender, RoutedEventArgs args)
         {
-            Button btn = (Button)sender;
             UInt16 wIndex = 0;
             // 找出需要執行定位按鈕的哪一個，找到是哪一個index的按鈕後，呼叫該按鈕的動作 
-            wIndex = 0;
             while (wIndex < wGetDeviceNum)
             {
                 if (dCards[wIndex].btnLocate == sender)
                 {
                     // Locates module wIndex + 1, the 1-based number matching card wIndex.
-                    USearch.USearch_SetPos(Convert.ToInt32(wIndex + 1), 6);
+                    USearch.USearch_SetPos(wIndex + 1, 6);
                 }
                 wIndex++;
             }
@@ -865,10 +859,8 @@ namespace MaterialDesignDemo
         /// <param name="e"></param>
         private void btnOpenWebPage_Click(object sender, RoutedEventArgs args)
         {
-            Button btn = (Button)sender;
             UInt16 wIndex = 0;
             // 找出是哪一個index的按鈕後，呼叫該按鈕的動作
-            wIndex = 0;
             while (wIndex < wGetDeviceNum)
             {
                 if (dCards[wIndex].btnOpenWebPage == sender)
@@ -890,11 +882,9 @@ namespace MaterialDesignDemo
             }
             else
             {
-                IPAddress ip;
                 // IPAddress.TryParse accepts IPv6 and short IPv4 forms too. For example, "1"
                 // parses as 0.0.0.1.
-                bool valid = (IPAddress.TryParse(addr, out ip));
-                return valid;
+                return IPAddress.TryParse(addr, out _);
             }
         }
 
