@@ -526,17 +526,16 @@ namespace MaterialDesignDemo
             // tcpclnt and tcpclntStatus must have at least wDevCount rows of 32.
             for (int i = 0; i < wDevCount; i++)
             {
-                for (int j = 0; j < 32; j++)
+                for (int j = 0; j < MassTool.MAXCONNECTION; j++)
                 {
                     tcpclnt[i, j]?.Close();
                     tcpclnt[i, j] = new TcpClient();
-                    tcpclntStatus[i, j] = false;
                     tcpclntStatus[i, j] = false;
                 }
             }
 
             // This clears all 32 connection flags.
-            for (uint j = 0; j < 32; j++)
+            for (uint j = 0; j < MassTool.MAXCONNECTION; j++)
             {
                 Connection[j] = false;
             }

@@ -30,7 +30,7 @@ namespace MaterialDesignDemo
         {
             short iSrcListIndex = -1;
             short iMode = 0;
-            string d = "";
+            string szPasswordForLogin = "";
             string sIniFullFileName = "";
             string sCfgFullFileName = "";
 
@@ -122,28 +122,28 @@ namespace MaterialDesignDemo
 
                 // The model family is picked by substring match on the device name, and the first
                 // match wins. iMode is passed to GetCGISetting and stored as TYPE, and it selects
-                // the section layout below. d goes only to the set-password dialog, and its case
-                // differs by family.
+                // the section layout below. szPasswordForLogin goes only to the set-password dialog,
+                // and its case differs by family.
                 if (sModuleInfo[iSrcListIndex].szName.Contains("tSH"))
                 {
                     iMode = 1;
-                    d = "admin";
+                    szPasswordForLogin = "admin";
                 }
                 else if (sModuleInfo[iSrcListIndex].szName.Contains("tSL"))
                 {
                     iMode = 2;
-                    d = "Admin";
+                    szPasswordForLogin = "Admin";
                 }
                 else if (sModuleInfo[iSrcListIndex].szName.Contains("ET-22") || sModuleInfo[iSrcListIndex].szName.Contains("PET-22") || sModuleInfo[iSrcListIndex].szName.Contains("tET-")
                     || sModuleInfo[iSrcListIndex].szName.Contains("tPET-"))
                 {
                     iMode = 3;
-                    d = "Admin";
+                    szPasswordForLogin = "Admin";
                 }
                 else
                 {
                     iMode = 0;
-                    d = "admin";
+                    szPasswordForLogin = "admin";
                 }
                 // The fixed pause gives the page time to load before its document is inspected.
                 WbSrcNavigate("http://" + sModuleInfo[iSrcListIndex].szIP + "/network.html", 10000);
@@ -178,7 +178,7 @@ namespace MaterialDesignDemo
                         }
                         break;
                     case 0:
-                        DeviceSetPasswordDialog spd = new DeviceSetPasswordDialog(sModuleInfo[iSrcListIndex].szIP, d, "", "", sModuleInfo[iSrcListIndex].szName);
+                        DeviceSetPasswordDialog spd = new DeviceSetPasswordDialog(sModuleInfo[iSrcListIndex].szIP, szPasswordForLogin, "", "", sModuleInfo[iSrcListIndex].szName);
                         spd.imgLoginDev.Source = new BitmapImage(new Uri(MainWindow.GetProductImgResource(sModuleInfo[iSrcListIndex].szName), UriKind.Relative));
                         await DialogHost.Show(spd, "RootDialog");
                         if (spd.Result == true)

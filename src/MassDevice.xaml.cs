@@ -82,10 +82,9 @@ namespace MaterialDesignDemo
 
             IniFile mIni = new IniFile(sIniFullFileName);
 
-            // Only the first 64 slots are cleared, so commands from an earlier import cannot carry
-            // over into those slots. Slot 0 is reserved for the Login CGI, and later INDEX values
-            // can overwrite it.
-            Array.Clear(szImportCGISetting, 0, 64);
+            // Every slot is cleared, so commands from an earlier import cannot carry over. Slot 0
+            // is reserved for the Login CGI, and later INDEX values can overwrite it.
+            Array.Clear(szImportCGISetting, 0, MAXCGISETTING);
             szImportCGISetting[0] = mIni.IniReadValue("Login", "CGI");
 
             //讀取 設備名稱 和 FW Version 
@@ -172,7 +171,7 @@ namespace MaterialDesignDemo
                         // The INDEX value picks the slot. It must lie within the array bounds, or
                         // the import fails. If two sections share an INDEX, the one read later
                         // overwrites the earlier one.
-                        szImportCGISetting[(int)iIndex] = mIni.IniReadValue("P" + i.ToString(), "CGI");
+                        szImportCGISetting[iIndex] = mIni.IniReadValue("P" + i.ToString(), "CGI");
                     }
                     //取得目前 NETWORK CGI 指令和 它對應的INDEX
                     for (Int16 i = 0; i < 2; i++)
@@ -185,60 +184,60 @@ namespace MaterialDesignDemo
                 {
                     //IOSET
                     iIndex = Convert.ToInt16(mIni.IniReadValue("IOSET0", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("IOSET0", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("IOSET0", "CGI");
 
                     iIndex = Convert.ToInt16(mIni.IniReadValue("IOSET1", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("IOSET1", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("IOSET1", "CGI");
 
                     iIndex = Convert.ToInt16(mIni.IniReadValue("IOSET2", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("IOSET2", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("IOSET2", "CGI");
 
 
                     //STACKLIGHT
                     iIndex = Convert.ToInt16(mIni.IniReadValue("STACKLIGHT0", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("STACKLIGHT0", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("STACKLIGHT0", "CGI");
                     iIndex = Convert.ToInt16(mIni.IniReadValue("STACKLIGHT1", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("STACKLIGHT1", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("STACKLIGHT1", "CGI");
                     iIndex = Convert.ToInt16(mIni.IniReadValue("STACKLIGHT2", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("STACKLIGHT2", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("STACKLIGHT2", "CGI");
                     iIndex = Convert.ToInt16(mIni.IniReadValue("STACKLIGHT3", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("STACKLIGHT3", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("STACKLIGHT3", "CGI");
                     iIndex = Convert.ToInt16(mIni.IniReadValue("STACKLIGHT4", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("STACKLIGHT4", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("STACKLIGHT4", "CGI");
                     iIndex = Convert.ToInt16(mIni.IniReadValue("STACKLIGHT5", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("STACKLIGHT5", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("STACKLIGHT5", "CGI");
                     iIndex = Convert.ToInt16(mIni.IniReadValue("STACKLIGHT6", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("STACKLIGHT6", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("STACKLIGHT6", "CGI");
                     iIndex = Convert.ToInt16(mIni.IniReadValue("STACKLIGHT7", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("STACKLIGHT7", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("STACKLIGHT7", "CGI");
                     iIndex = Convert.ToInt16(mIni.IniReadValue("STACKLIGHT8", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("STACKLIGHT8", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("STACKLIGHT8", "CGI");
 
                     //MQTT 
                     iIndex = Convert.ToInt16(mIni.IniReadValue("MQTT0", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("MQTT0", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("MQTT0", "CGI");
                     iIndex = Convert.ToInt16(mIni.IniReadValue("MQTT1", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("MQTT1", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("MQTT1", "CGI");
                     iIndex = Convert.ToInt16(mIni.IniReadValue("MQTT2", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("MQTT2", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("MQTT2", "CGI");
                     iIndex = Convert.ToInt16(mIni.IniReadValue("MQTT3", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("MQTT3", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("MQTT3", "CGI");
 
                     //NETWORK
                     iIndex = Convert.ToInt16(mIni.IniReadValue("NET0", "INDEX"));
                     // The network sections are read last, so if their INDEX values collide with an
                     // earlier section, the network commands win.
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("NET0", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("NET0", "CGI");
                     iIndex = Convert.ToInt16(mIni.IniReadValue("NET1", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("NET1", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("NET1", "CGI");
                 }
                 else if (gwGetMode == 3)  //Cool-IOT
                 {
                     //IOSET
                     iIndex = Convert.ToInt16(mIni.IniReadValue("IOSET0", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("IOSET0", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("IOSET0", "CGI");
                     iIndex = Convert.ToInt16(mIni.IniReadValue("IOSET1", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("IOSET1", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("IOSET1", "CGI");
                     // IOSET1's slot is recorded only when the device has DIO points. The value -1
                     // means there is no IOSET slot to use.
                     if (gwGetDIOMaxNum > 0)
@@ -252,79 +251,79 @@ namespace MaterialDesignDemo
 
                     //SYNC
                     iIndex = Convert.ToInt16(mIni.IniReadValue("SYNC0", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("SYNC0", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("SYNC0", "CGI");
 
                     //PWM
                     iIndex = Convert.ToInt16(mIni.IniReadValue("PWM0", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("PWM0", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("PWM0", "CGI");
 
                     //OUTPUTPAIR
                     iIndex = Convert.ToInt16(mIni.IniReadValue("PAIR0", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("PAIR0", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("PAIR0", "CGI");
                     iIndex = Convert.ToInt16(mIni.IniReadValue("PAIR1", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("PAIR1", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("PAIR1", "CGI");
                     iIndex = Convert.ToInt16(mIni.IniReadValue("PAIR2", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("PAIR2", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("PAIR2", "CGI");
                     iIndex = Convert.ToInt16(mIni.IniReadValue("PAIR3", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("PAIR3", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("PAIR3", "CGI");
                     iIndex = Convert.ToInt16(mIni.IniReadValue("PAIR4", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("PAIR4", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("PAIR4", "CGI");
                     iIndex = Convert.ToInt16(mIni.IniReadValue("PAIR5", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("PAIR5", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("PAIR5", "CGI");
                     iIndex = Convert.ToInt16(mIni.IniReadValue("PAIR6", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("PAIR6", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("PAIR6", "CGI");
                     iIndex = Convert.ToInt16(mIni.IniReadValue("PAIR7", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("PAIR7", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("PAIR7", "CGI");
                     iIndex = Convert.ToInt16(mIni.IniReadValue("PAIR8", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("PAIR8", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("PAIR8", "CGI");
                     iIndex = Convert.ToInt16(mIni.IniReadValue("PAIR9", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("PAIR9", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("PAIR9", "CGI");
                     iIndex = Convert.ToInt16(mIni.IniReadValue("PAIR10", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("PAIR10", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("PAIR10", "CGI");
                     iIndex = Convert.ToInt16(mIni.IniReadValue("PAIR11", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("PAIR11", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("PAIR11", "CGI");
                     iIndex = Convert.ToInt16(mIni.IniReadValue("PAIR12", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("PAIR12", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("PAIR12", "CGI");
                     iIndex = Convert.ToInt16(mIni.IniReadValue("PAIR13", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("PAIR13", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("PAIR13", "CGI");
                     iIndex = Convert.ToInt16(mIni.IniReadValue("PAIR14", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("PAIR14", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("PAIR14", "CGI");
                     iIndex = Convert.ToInt16(mIni.IniReadValue("PAIR15", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("PAIR15", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("PAIR15", "CGI");
 
 
                     //MQTTInfo
                     iIndex = Convert.ToInt16(mIni.IniReadValue("MQTT0", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("MQTT0", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("MQTT0", "CGI");
                     iIndex = Convert.ToInt16(mIni.IniReadValue("MQTT1", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("MQTT1", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("MQTT1", "CGI");
 
                     //MQUTTDO
                     for (UInt16 i = 0; i < (gwGetDIOMaxNum + gwGetDOMaxNum) / 8 * 2; i++)
                     {
                         iIndex = Convert.ToInt16(mIni.IniReadValue("MQTTDO" + i.ToString(), "INDEX"));
-                        szImportCGISetting[(int)iIndex] = mIni.IniReadValue("MQTTDO" + i.ToString(), "CGI");
+                        szImportCGISetting[iIndex] = mIni.IniReadValue("MQTTDO" + i.ToString(), "CGI");
                     }
                     //MQUTTDI
                     for (UInt16 i = 0; i < (gwGetDIOMaxNum + gwGetDIMaxNum) / 8; i++)
                     {
                         iIndex = Convert.ToInt16(mIni.IniReadValue("MQTTDI" + i.ToString(), "INDEX"));
-                        szImportCGISetting[(int)iIndex] = mIni.IniReadValue("MQTTDI" + i.ToString(), "CGI");
+                        szImportCGISetting[iIndex] = mIni.IniReadValue("MQTTDI" + i.ToString(), "CGI");
                     }
 
                     //SNMP
                     iIndex = Convert.ToInt16(mIni.IniReadValue("SNMP0", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("SNMP0", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("SNMP0", "CGI");
                     iIndex = Convert.ToInt16(mIni.IniReadValue("SNMP1", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("SNMP1", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("SNMP1", "CGI");
 
                     //NETWORK
                     iIndex = Convert.ToInt16(mIni.IniReadValue("NET0", "INDEX"));
                     // As in the other modes, the network sections are read last and override any
                     // earlier slot that has the same INDEX.
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("NET0", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("NET0", "CGI");
                     iIndex = Convert.ToInt16(mIni.IniReadValue("NET1", "INDEX"));
-                    szImportCGISetting[(int)iIndex] = mIni.IniReadValue("NET1", "CGI");
+                    szImportCGISetting[iIndex] = mIni.IniReadValue("NET1", "CGI");
 
                 }
 
