@@ -123,7 +123,7 @@ namespace MaterialDesignDemo
                             // "RootDialog" must be loaded in the window.
                             await DialogHost.Show(lgd, "RootDialog");
                             if (lgd.Result == true)
-                                sGetUserPassword = lgd.Password.ToString();
+                                sGetUserPassword = lgd.Password;
                             else
                             {
                                 MainWindow.Snackbar.Background = MainWindow.brWarring;
@@ -141,7 +141,7 @@ namespace MaterialDesignDemo
                             await DialogHost.Show(spd, "RootDialog");
                             if (spd.Result == true)
                             {
-                                sGetUserPassword = spd.Password_new.ToString();
+                                sGetUserPassword = spd.Password_new;
                             }
                             else
                             {
@@ -265,7 +265,7 @@ namespace MaterialDesignDemo
                                     await DialogHost.Show(lgd, "RootDialog");
                                     if (lgd.Result == true)
                                     {
-                                        sGetUserPassword = lgd.Password.ToString();
+                                        sGetUserPassword = lgd.Password;
                                     }
                                     else
                                     {
@@ -284,7 +284,7 @@ namespace MaterialDesignDemo
                                     await DialogHost.Show(spd, "RootDialog");
                                     if (spd.Result == true)
                                     {
-                                        sGetUserPassword = spd.Password_new.ToString();
+                                        sGetUserPassword = spd.Password_new;
                                     }
                                     else
                                     {
@@ -407,7 +407,7 @@ namespace MaterialDesignDemo
                                     await DialogHost.Show(lgd, "RootDialog");
                                     if (lgd.Result == true)
                                     {
-                                        sGetUserPassword = lgd.Password.ToString();
+                                        sGetUserPassword = lgd.Password;
                                     }
                                     else
                                     {
@@ -424,7 +424,7 @@ namespace MaterialDesignDemo
                                     await DialogHost.Show(spd, "RootDialog");
                                     if (spd.Result == true)
                                     {
-                                        sGetUserPassword = spd.Password_new.ToString();
+                                        sGetUserPassword = spd.Password_new;
                                     }
                                     else
                                     {

@@ -116,9 +116,9 @@ namespace MaterialDesignDemo
                 // These counts are captured before the device is read, and the mode 3 MQTT section
                 // counts below are derived from them.
                 gwGetMaxPortNum = (ushort)iDevicePortNum[iSrcListIndex];
-                gwGetDIOMaxNum = (ushort)sDevIOInfo[iSrcListIndex].wDIO_Num;
-                gwGetDOMaxNum = (ushort)sDevIOInfo[iSrcListIndex].wDO_Num;
-                gwGetDIMaxNum = (ushort)sDevIOInfo[iSrcListIndex].wDI_Num;
+                gwGetDIOMaxNum = sDevIOInfo[iSrcListIndex].wDIO_Num;
+                gwGetDOMaxNum = sDevIOInfo[iSrcListIndex].wDO_Num;
+                gwGetDIMaxNum = sDevIOInfo[iSrcListIndex].wDI_Num;
 
                 // The model family is picked by substring match on the device name, and the first
                 // match wins. iMode is passed to GetCGISetting and stored as TYPE, and it selects
@@ -168,7 +168,7 @@ namespace MaterialDesignDemo
                         await DialogHost.Show(lgd, "RootDialog");
                         if (lgd.Result == true)
                         {
-                            sGetUserPassword = lgd.Password.ToString();
+                            sGetUserPassword = lgd.Password;
                         }
                         else
                         {
@@ -183,7 +183,7 @@ namespace MaterialDesignDemo
                         await DialogHost.Show(spd, "RootDialog");
                         if (spd.Result == true)
                         {
-                            sGetUserPassword = spd.Password_new.ToString();
+                            sGetUserPassword = spd.Password_new;
                         }
                         else
                         {
